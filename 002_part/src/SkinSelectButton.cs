@@ -128,11 +128,11 @@ public class SkinSelectButton : MonoBehaviour {
 
 		if(myLocation == Location.HOME)
 		{
-			AldeRio.inst.LogSkinButtonClicked(AldeRio.SkinSelectionButton.HOME);
+			TGAdjust.inst.LogSkinButtonClicked(TGAdjust.SkinSelectionButton.HOME);
 		}
 		else
 		{
-			AldeRio.inst.LogSkinButtonClicked(AldeRio.SkinSelectionButton.INGAME);
+			TGAdjust.inst.LogSkinButtonClicked(TGAdjust.SkinSelectionButton.INGAME);
 		}
 	}
 

@@ -1,0 +1,4 @@
+public abstract class Anim {
+
+    public abstract void Run();
+}

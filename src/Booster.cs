@@ -1,0 +1,5 @@
+public class Booster {
+    public BoosterName BoosterName;
+    public int Count = 0;
+    public bool Unlocked = false;
+}

@@ -1,0 +1,5 @@
+public enum BoosterName {
+    BlowingBrick,
+    CleanColor,
+    CleanBoard
+}

@@ -1,0 +1,6 @@
+using static SharedEnumTypes;
+
+public class BrickFeature {
+    public BrickTypeEnum BrickType = BrickTypeEnum.Normal;
+    public BrickThemeTypeEnum BrickThemeTypeEnum = BrickThemeTypeEnum.Normal;
+}

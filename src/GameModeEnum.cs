@@ -1,0 +1,5 @@
+public enum GameModeEnum {
+    Normal,
+    TimeBased,
+    MoveBased
+}

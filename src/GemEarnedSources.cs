@@ -1,0 +1,6 @@
+public enum GemEarnedSources {
+    GemStore,
+    IAP,
+    WelcomeGift,
+    RewardedAdWatched
+}

@@ -1,0 +1,5 @@
+public enum PowerUps {
+    Charger,
+    Collector,
+    Smasher
+}

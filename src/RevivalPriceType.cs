@@ -1,0 +1,5 @@
+public enum RevivalPriceType {
+    Free,
+    IAP,
+    RewardedAd
+}

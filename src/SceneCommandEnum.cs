@@ -1,0 +1,6 @@
+public enum SceneCommandEnum {
+    LoadGameSingle,
+    LoadLevelChallenge,
+    LoadChallengeHome,
+    LoadSettings
+}

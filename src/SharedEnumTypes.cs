@@ -1,0 +1,13 @@
+public class SharedEnumTypes {
+
+    public enum BrickTypeEnum {
+        Normal,
+        Blowing,
+        Present
+    }
+
+    public enum BrickThemeTypeEnum {
+        Normal,
+        Frozen
+    }
+}

@@ -1,0 +1,6 @@
+public enum UIPrefabs {
+    panelInfo,
+    panelInterstitialFail,
+    panelPolicyUpdate,
+    panelSkinSelection
+}
