@@ -405,6 +405,7 @@ namespace UnityEngine
             routines.Clear(); invokes.Clear(); posted.Clear(); tickers.Clear();
             Time.timeScale = 1;
             Application.quitRequested = false;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.openedURLs.Clear();
             SceneManager.Clear();
             AdsRequestHelper.Reset();
