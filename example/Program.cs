@@ -70,6 +70,8 @@ static GameObject Named(string name)
 static void Show()
 {
     Console.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
+    foreach (var dialog in UnityEngine.Object.FindObjectsOfType<Dialog>())
+        Console.WriteLine("  dialog " + dialog.gameObject.name);
     foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
     {
         if (string.IsNullOrEmpty(text.text)) continue;

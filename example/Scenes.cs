@@ -107,15 +107,20 @@ public static class Scenes
             var loader = Inactive("LevelLoaderScreen");
             loader.AddComponent<LevelLoaderScreen>();
             loader.SetActive(true);
-            var tutorial = Inactive("SkinSelectTutorial");
-            tutorial.AddComponent<SkinSelectTutorial>().LevelLoaderReference = loader;
-            tutorial.SetActive(true);
+            if (GameData.SingleInstance.TutorialMode)
+            {
+                var tutorial = Inactive("SkinSelectTutorial");
+                tutorial.AddComponent<SkinSelectTutorial>().LevelLoaderReference = loader;
+                tutorial.SetActive(true);
+            }
         }
         else if (sceneName == "Game")
         {
             var main = Inactive("Main");
             Add<Main>(main);
-            Child("pnlGameOver", main).SetActive(false);
+            var gameOver = Child("pnlGameOver", main);
+            gameOver.GetComponent<Text>().text = "Game Over";
+            gameOver.SetActive(false);
             main.SetActive(true);
             Child("txtLevel", null);
             Child("imgBigDiamond", null);
