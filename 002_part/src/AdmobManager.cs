@@ -139,7 +139,7 @@ public class AdmobManager : MonoBehaviour, AdsCallback {
         if (CanvasInterstitialFail != null) {                             
 
             CanvasInterstitialFail.transform.Find("BtnContinueAfterInterstitialFail").GetComponent<Button>().onClick.AddListener(
-                                                                InterstitialFailHidePanel);                            
+                                                                Btn_InterstitialEventFailClick);                            
 
             CanvasInterstitialFail.SetActive(true);
             
