@@ -15,7 +15,7 @@ public static class Session
     public const string Returning = "<TutorialPlayed>true</TutorialPlayed><isGDPRArea>0</isGDPRArea>";
 
     /// <summary>Boots on a new data folder holding the given UserPref fields, runs into scene.</summary>
-    public static string Start(string userPrefFields = Returning, string scene = "Home", string gameInProgress = null)
+    public static string Start(string userPrefFields = Returning, string scene = "Home", string gameInProgress = null, float run = 0.2f)
     {
         foreach (var type in typeof(GameData).Assembly.GetTypes())
             type.GetField("_singleInstance", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
@@ -25,7 +25,7 @@ public static class Session
         if (gameInProgress != null) File.WriteAllText(Path.Combine(dir, "GameInProgress.txt"), gameInProgress);
         Scenes.Boot(dir);
         if (scene != "Home") SceneManager.LoadScene(scene);
-        EngineLoop.Run(0.2f);
+        EngineLoop.Run(run);
         return dir;
     }
 
