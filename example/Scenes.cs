@@ -158,7 +158,6 @@ public static class Scenes
         var button = go.AddComponent<SkinSelectButton>();
         button.myLocation = location;
         Fill(button);
-        button.skinSelectedEffect.SetActive(false);
         return go;
     }
 
