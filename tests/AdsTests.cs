@@ -16,7 +16,9 @@ public class AdsTests
 
         Session.Call("WatchAdPanel", "btn_ShowRewarded_Clicked");
         Assert.Equal(0, Time.timeScale);
+        Assert.False(MusicOn);
         EngineLoop.Run(2f);
+        Assert.True(MusicOn);
         var saved = Session.Saved;
         Assert.InRange(saved.Gems, 16, 22);
         Assert.InRange((DateTime.Now - saved.WatchRewardedLastTime).TotalSeconds, 0, 5);

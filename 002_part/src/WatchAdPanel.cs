@@ -214,6 +214,7 @@ public class WatchAdPanel : MonoBehaviour, AdsRequestHelper.AdsCallback {
 		// Pauses gameplay while the ad is on screen. onClose or checkRewardAdStatusAsync sets it
 		// back to 1.
 		Time.timeScale = 0;
+		SingletonManager.Instance.SoundTrigger.TurnMusicOff();
 		rewardedVideoComplete = false;
 		// The delay ignores time scale because timeScale is 0 at this point. A scaled delay would
 		// never fire.
