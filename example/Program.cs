@@ -24,6 +24,8 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         switch (words[0])
         {
             case "call":
+                // Paid content comes only through the store and its receipt check.
+                if (words[2].StartsWith("Unlock")) throw new InvalidOperationException("purchases are granted only by the store");
                 var target = Named(words[1]);
                 if (words.Length > 3) target.SendMessage(words[2], words[3]); else target.SendMessage(words[2]);
                 break;
