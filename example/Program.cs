@@ -64,8 +64,7 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 
 static GameObject Named(string name)
 {
-    return UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(go => go.name == name)
-        ?? throw new ArgumentException("no active object named " + name);
+    return Scenes.Named(name) ?? throw new ArgumentException("no active object named " + name);
 }
 
 // The screen: each shown text, with the path of its object.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -63,6 +64,12 @@ public static class Scenes
         managers.SetActive(true);
         gameCenter.SetActive(true);
         SceneManager.LoadScene("Home");
+    }
+
+    /// <summary>The active object of that name, or null: what the host's commands name.</summary>
+    public static GameObject Named(string name)
+    {
+        return Object.FindObjectsOfType<GameObject>().FirstOrDefault(go => go.name == name);
     }
 
     /// <summary>Builds the named scene's objects.</summary>

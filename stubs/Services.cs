@@ -49,7 +49,6 @@ public class UM_GameServiceManager : SA.Common.Pattern.Singleton<UM_GameServiceM
 
     public void SubmitScore(string leaderboardId, long score)
     {
-        if (!IsConnected) { Debug.Log("GameServices: not connected, score dropped"); return; }
         if (!Scores.TryGetValue(leaderboardId, out var best) || score > best) Scores[leaderboardId] = score;
         Debug.Log("GameServices: score " + score + " submitted to " + leaderboardId);
     }

@@ -32,10 +32,7 @@ public static class Session
     public static UserPref Pref { get { return GameData.SingleInstance.CurrentUserPref; } }
     public static UserPref Saved { get { return new IOManager().LoadUserPref(); } }
 
-    public static GameObject Named(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(go => go.name == name);
-    }
+    public static GameObject Named(string name) { return Scenes.Named(name); }
 
     public static string Text(GameObject go) { return go.GetComponent<Text>().text; }
 
