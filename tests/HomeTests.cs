@@ -221,6 +221,7 @@ public class HomeTests
         Session.Call("Intro", "pnlExitCancel_Clicked");
         Assert.False(Intro().pnlExitGame.activeSelf);
 
+        UnityEngine.Random.InitState(3);
         for (int i = 0; i < 10; i++) Intro().ShowChangeMaskBaloon();
         EngineLoop.Run(10.1f);
         Assert.True(Intro().imgBaloonChangeMask.activeSelf);
