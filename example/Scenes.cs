@@ -97,6 +97,7 @@ public static class Scenes
             themes.imgWinterTheme = Child("imgWinterTheme", home);
             Child("imgNew", themes.imgWinterTheme);
             Fill(themes);
+            skinButton.transform.SetParent(themes.pnlCatSkinButton.transform);
             home.SetActive(true);
 
             WatchAdPanel("Home");
@@ -152,6 +153,8 @@ public static class Scenes
         var go = Inactive("WatchAdPanel");
         var panel = go.AddComponent<WatchAdPanel>();
         panel.MyLocation = location;
+        panel.messageBoxPanel = Child("messageBoxPanel", go);
+        panel.messageBoxText = Child("messageBoxText", panel.messageBoxPanel);
         Fill(panel);
         panel.imgDiamondObj.SetActive(false);
         go.SetActive(true);

@@ -113,6 +113,7 @@ public static class NotificationManager
     public static void Cancel(int id)
     {
         scheduled.Remove(id);
+        Debug.Log("Notification " + id + " cancelled");
     }
 }
 

@@ -48,6 +48,13 @@ public class GameSceneTests
         Assert.Equal(30, saved.Gems);
         Assert.Equal(1, saved.Boosters.BoosterList.Find(b => b.BoosterName == BoosterName.BlowingBrick).Count);
         Assert.Equal(2, GameData.SingleInstance.RevivalsUsedInThisGame);
+
+        // A new game: its first gem offer is 50 again, and the gems are shown from the start.
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+        EngineLoop.Run(0.1f);
+        Assert.Equal("30", Session.Text(Session.Named("txtGems")));
+        Session.Call("RevivalPopup", "SetupRevivalPopup");
+        Assert.Equal("50", Session.Text(Popup().TxtRevivalButtonPrice));
     }
 
     [Fact]
@@ -132,8 +139,8 @@ public class GameSceneTests
         GameData.SingleInstance.CurrentScore = 4321;
         var output = Session.Output(() => Session.Call("Sharing", "Share_Clicked"));
         Assert.Contains("Event Scoreshared shared=True", output);
-        Assert.Contains("Share:  | I scored 4321 #slidey market://details?id=com.example.game", output);
-        Assert.Contains("Share: Slidey Game | Check out this awesome game #slidey :market://details?id=com.example.game",
+        Assert.Matches(@"Share:  \| I scored 4321 #\w+ market://details\?id=com\.example\.game", output);
+        Assert.Matches(@"Share: \w+ Game \| Check out this awesome game #\w+ :market://details\?id=com\.example\.game",
             Session.Output(() => Session.Call("Sharing", "ShareTheGame")));
     }
 

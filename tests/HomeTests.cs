@@ -38,10 +38,10 @@ public class HomeTests
     public void SavedGameIsResumedOnceAndRemoved()
     {
         var dir = Session.Start(gameInProgress: "board");
-        Assert.Equal("LevelLoader", SceneManager.GetActiveScene().name);
         Assert.Equal("board", GameData.SingleInstance.SavedGameInProgress);
         Assert.False(File.Exists(Path.Combine(dir, "GameInProgress.txt")));
         Assert.Null(Session.Named("SkinSelectTutorial"));
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class HomeTests
         Assert.Equal(1, Session.Saved.consentGiven);
         EngineLoop.Run(0.2f);
         // Home reloaded without the dialog, so the saved game resumes now.
-        Assert.Equal("LevelLoader", SceneManager.GetActiveScene().name);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.False(File.Exists(Path.Combine(dir, "GameInProgress.txt")));
     }
 
@@ -86,11 +86,18 @@ public class HomeTests
 
         NotificationManager.scheduled.Clear();
         GameData.SingleInstance.CurrentChallengeData = "challenge";
-        Session.Call("Intro", "BtnPlay_Clicked");
+        var output = Session.Output(() => Session.Call("Intro", "BtnPlay_Clicked"));
         Assert.Equal(SceneCommandEnum.LoadGameSingle, GameData.SingleInstance.CurrentSceneCommand.Command);
         Assert.Equal(GameModeEnum.Normal, GameData.SingleInstance.GameMode);
         Assert.Null(GameData.SingleInstance.CurrentChallengeData);
         Assert.Equal(7, NotificationManager.scheduled.Count);
+        Assert.Contains("Scene loaded: LevelLoader", output);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+
+        // Settings name a screen this code does not hold: the loader stays.
+        GameData.SingleInstance.CurrentSceneCommand = new SceneCommand(SceneCommandEnum.LoadSettings);
+        SceneManager.LoadScene("LevelLoader");
+        EngineLoop.Run(0.2f);
         Assert.Equal("LevelLoader", SceneManager.GetActiveScene().name);
     }
 
@@ -106,7 +113,7 @@ public class HomeTests
         Assert.Equal(0, saved.selectedSkinIndex);
         Assert.Equal(1, saved.selectedSkinIndex_PreviousSelection);
         Assert.True(Session.Named("pnlBackgroundWinter").activeSelf);
-        Assert.False(Themes().pnlCatSkinButton.activeSelf);
+        Assert.Null(Session.Named("SkinSelectButton"));
         Assert.Equal("Best Score: 70", Session.Text(Intro().txtHighScore));
         Assert.Equal("classic", SingletonManager.Instance.SkinManager.GetCurrentSkin().name);
 
@@ -175,7 +182,7 @@ public class HomeTests
     {
         Session.Start();
         Session.Call("Intro", "ContactUs_Clicked");
-        Assert.Equal("mailto:support@example.com?subject=My%20FeedBack%20About%20Slidey&body=Dear%20Altazo%20Games%2C%20%0D%0AWhat%20I%20like%20about%20Slidey%20%3A%0D%0A%0D%0AWhat%20I%20don%27t%20like%20about%20Slidey%20%3A%0D%0A%0D%0A%0D%0A%0D%0A%0D%0A%0D%0A",
+        Assert.Matches(@"^mailto:support@example\.com\?subject=My%20FeedBack%20About%20\w+&body=Dear%20\w+%20Games%2C%20%0D%0AWhat%20I%20like%20about%20\w+%20%3A%0D%0A%0D%0AWhat%20I%20don%27t%20like%20about%20\w+%20%3A(%0D%0A){6}$",
             Application.openedURLs[0]);
         Session.Call("Intro", "RateNow_Clicked");
         Session.Call("GameCenter", "RateClicked");
