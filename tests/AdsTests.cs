@@ -81,6 +81,18 @@ public class AdsTests
         Assert.Equal("No videos are available right now. Please try again later.", Session.Text(Panel().messageBoxText));
         EngineLoop.Run(5.5f);
         Assert.False(Panel().messageBoxPanel.activeSelf);
+
+        // A load the player waits for fails: no-ads message, and a later load plays nothing.
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Session.Call("WatchAdPanel", "btn_ShowRewarded_Clicked");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        AdsRequestHelper.getRewardedAdapter().Request();
+        EngineLoop.Run(0.1f);
+        Assert.Equal("No videos are available right now. Please try again later.", Session.Text(Panel().messageBoxText));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        AdsRequestHelper.getRewardedAdapter().Request();
+        EngineLoop.Run(0.1f);
+        Assert.False(AdsRequestHelper.getRewardedAdapter().isPlaying());
     }
 
     [Fact]

@@ -101,9 +101,31 @@ public class GameSceneTests
         popup.gameObject.SetActive(true);
         popup.CurrentRevivalObject = new RevivalObject { RevivalOfferPriceType = RevivalPriceType.RewardedAd };
         Session.Pref.tutorialRevivalCount = 0;
+        var rewardAd = AdsRequestHelper.getRewardedAdapter();
+        rewardAd.loaded = false;
+        popup.BtnWatchAdToRevive_Clicked();
         popup.CancelRevivalPopup();
         Assert.Equal(0, Session.Saved.cancelledGemRevivalCount);
         Assert.Equal(0, Session.Saved.tutorialRevivalCount);
+
+        // The watch pressed while the ad was loading ended with the cancel: the next popup plays no ad.
+        popup.gameObject.SetActive(true);
+        rewardAd.Request();
+        EngineLoop.Run(0.1f);
+        Assert.False(rewardAd.isPlaying());
+
+        // A watch whose load fails ends with the no-ads message; a later load plays no ad.
+        rewardAd.loaded = false;
+        popup.BtnWatchAdToRevive_Clicked();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        rewardAd.Request();
+        EngineLoop.Run(0.1f);
+        Assert.Equal("No videos are available right now. Please try again later.", Session.Text(popup.txtMessageForRewarded));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        rewardAd.Request();
+        EngineLoop.Run(0.1f);
+        Assert.False(rewardAd.isPlaying());
+        Assert.False(GameLogic.SingleInstance.isRevival);
     }
 
     [Fact]

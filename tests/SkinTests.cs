@@ -36,6 +36,8 @@ public class SkinTests
 
         button.SetEnabledState(false);
         Assert.Equal(0.7f, button.GetComponent<Image>().color.a);
+        Session.Call("SkinSelectButton", "btnShowSkinSelection_Clicked", true);
+        Assert.Null(Session.Named("panelSkinSelection(Clone)"));
         button.SetEnabledState(true);
         Assert.Equal(1f, button.GetComponent<Image>().color.a);
     }

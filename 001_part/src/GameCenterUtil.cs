@@ -139,6 +139,9 @@ public class GameCenterUtil : MonoBehaviour {
 						}
 						
 						// As not connected, connect to recieve connect/fail message
+						// Removed first: a connect still pending from Start or an earlier tap
+						// already holds it, and it must not be subscribed twice.
+						UM_GameServiceManager.OnPlayerConnected -= onGameCenterConnected;
 						UM_GameServiceManager.OnPlayerConnected += onGameCenterConnected;
 						
 						// Marks the show as pending so the connect callback opens the board.

@@ -172,7 +172,10 @@ public class AdmobManager : MonoBehaviour, AdsCallback {
 
     void OnDisable() {
         Debug.Log("ADMOB Inter Unregister #1");
-        interstitialAd.RemoveCallback(this);
+        // Null until the delayed registration in OnEnable has run.
+        if (interstitialAd != null) {
+            interstitialAd.RemoveCallback(this);
+        }
     }
 
 

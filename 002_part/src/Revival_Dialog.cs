@@ -309,6 +309,8 @@ public class RevivalManager : Dialog, AdsRequestHelper.AdsCallback
 			Time.timeScale = 1;
 		TGAdjust.inst.LogRevival(false, CurrentRevivalObject);
 		CurrentRevivalObject = null;
+		// A watch still waiting for its ad ends with the popup, so a later load plays nothing.
+		rewardedVideoComplete = null;
 	}
 
 	public void HideRevivalPopup() {
@@ -394,6 +396,12 @@ public class RevivalManager : Dialog, AdsRequestHelper.AdsCallback
     public void onFail(AdsRequestHelper.AdsDriver sender, string msg)
     {
         Debug.Log("ADMOB OnVideoFailed: " + msg);
+        // A load the player is waiting for has failed: the wait ends with the no-ads message.
+        if (rewardedVideoComplete == false)
+        {
+            ShowMessage("txt_Financial_NoAdsAvailable");
+            rewardedVideoComplete = null;
+        }
     }
 
     public void onClose(AdsRequestHelper.AdsDriver sender, string networkName)

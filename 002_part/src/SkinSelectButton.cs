@@ -77,6 +77,11 @@ public class SkinSelectButton : MonoBehaviour {
 
 	public void btnShowSkinSelection_Clicked(bool hasPlayButton)
 	{
+		// A button disabled through SetEnabledState ignores clicks.
+		if(!buttonEnabled)
+		{
+			return;
+		}
 		// With a Main present, clicks are ignored unless the game is idle; with no Main, the
 		// dialog always opens.
 		if(SingletonManager.Instance.Main != null)

@@ -399,6 +399,12 @@ public class WatchAdPanel : MonoBehaviour, AdsRequestHelper.AdsCallback {
 	public void onFail (AdsRequestHelper.AdsDriver sender, String msg)
 	{
 		Debug.Log("ADMOB OnVideoFailed from WatchAdPanel: " + msg);
+		// A load the player is waiting for has failed: the blinking loading message gives way to
+		// the no-ads message and the wait ends, so a later load does not auto-play.
+		if (rewardedVideoComplete == false) {
+			setMessage (LocalizationService.Instance.GetTextByKey ("txt_Financial_NoAdsAvailable"), false);
+			rewardedVideoComplete = null;
+		}
 	}
 
 	/// <summary>
