@@ -31,7 +31,7 @@ public class WinterUtility {
     /// before the next move returns false.
     /// </summary>
     public bool DecideForFrozenBlock() {
-        bool _falRet = false;
+        bool _freezeDecided = false;
 
         if (GameLogic.SingleInstance.NewMoveMade_ForWinter) {
             //default chance
@@ -49,13 +49,13 @@ public class WinterUtility {
             Debug.Log($"probability: {_defaultProbability}, rolledDice:{_diceNumber}");
             // The roll is 0..99 and the test is inclusive, so a probability of 35 passes on 36 of
             // 100 values.
-            bool _b1 = _diceNumber <= _defaultProbability;
+            bool _diceHit = _diceNumber <= _defaultProbability;
             // Freezing is also allowed only while TopBlock is 8 or less.
-            bool _b3 = GameLogic.SingleInstance.TopBlock <= 8;
+            bool _boardLowEnough = GameLogic.SingleInstance.TopBlock <= 8;
 
-            if (_b1) {
-                if (_b3) {
-                    _falRet = true;
+            if (_diceHit) {
+                if (_boardLowEnough) {
+                    _freezeDecided = true;
                 }
             }
         }
@@ -63,7 +63,7 @@ public class WinterUtility {
         // Cleared whether or not a freeze was decided, so the roll happens once per move.
         GameLogic.SingleInstance.NewMoveMade_ForWinter = false;
 
-        return _falRet;
+        return _freezeDecided;
     }
 
     /// <summary>
@@ -73,10 +73,10 @@ public class WinterUtility {
     public void FreezeOneBlock() {
         Debug.Log("FreezeOneBlock Called.");
         AnimWinterBlockFreezer _animWinterBlockFreezer = new AnimWinterBlockFreezer();
-        var _top10BrickGameObjectArray = GameObject.FindGameObjectsWithTag("Brick");
+        var _brickGameObjectArray = GameObject.FindGameObjectsWithTag("Brick");
         var _candidatesGameObjectList = new System.Collections.Generic.List<GameObject>();
         GameObject _selectedGameObject = null;
-        foreach (var _brickGameObject in _top10BrickGameObjectArray) {
+        foreach (var _brickGameObject in _brickGameObjectArray) {
             // The indexer lookup expects every tagged brick's name to be a key in the feature
             // list.
             var currentBrickFeature = GameData.SingleInstance.CurrentLevelBrickFeatureList[_brickGameObject.name];
