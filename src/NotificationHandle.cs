@@ -16,11 +16,11 @@ public class NotificationHandle : MonoBehaviour {
 	List<int> defaultNotificationIds = new List<int>{1,2,3,4,5,6,7,8,9};
 
 	public void ScheduleNotifications(){
-        int toAdujust = 0;
+        int toAdjust = 0;
         // Between 01:00 and 09:59 local time every reminder is pushed 8 hours (28800 s) later, so
         // a 1-day reminder set at 03:00 fires at 11:00.
         if ((DateTime.Now.Hour >= 1) && (DateTime.Now.Hour <= 9)){
-            toAdujust = 28800;
+            toAdjust = 28800;
             Debug.Log("Shifting notification time to not to disturb user in the middle of the night");
         }
         Debug.Log("ScheduleNotifications call start");
@@ -36,28 +36,28 @@ public class NotificationHandle : MonoBehaviour {
         if (xpPercent > 0.2f)
 	    {
 	        scheduleNotification(1, "Slidey", "You gained " + GameData.SingleInstance.CurrentUserPref.CurrentXP + " out of " + neededXpInCurrentRank + " XP already.. Play now and reach to next rank",
-	            86400 + toAdujust); // 1 day
+	            86400 + toAdjust); // 1 day
             scheduleNotification(2, "Slidey", "You gained " + GameData.SingleInstance.CurrentUserPref.CurrentXP + " out of " + neededXpInCurrentRank + " XP already.. Play now and reach to next rank",
-                432000 + toAdujust); // 5 days
+                432000 + toAdjust); // 5 days
 	    }
 	    else
 	    {
 	        scheduleNotification(3, "Slidey", "Good time to play Slidey?",
-	            86400 + toAdujust); // 1 day
+	            86400 + toAdjust); // 1 day
 	    }
 
 		scheduleNotification(4, "Slidey","Rank up your skills, get access to surprises and gifts.",
-				259200 + toAdujust);// 3 days
+				259200 + toAdjust);// 3 days
 		scheduleNotification(5, "Slidey","Play, earn XP and Rank up! Surprises are waiting :)",
-				604800 + toAdujust);// 7 days
+				604800 + toAdjust);// 7 days
 		scheduleNotification(6, "Slidey","Play, earn XP and Rank up! Surprises are waiting :)",
-				1209600 + toAdujust);// 14 days
+				1209600 + toAdjust);// 14 days
 		scheduleNotification(7, "Slidey","Little shaman missed you a lot! Come back and play with him again",
-                2592000 + toAdujust);// 30 days
+                2592000 + toAdjust);// 30 days
 		scheduleNotification(8, "Slidey","Little shaman missed you a lot! Come back and play with him again",
-                5184000 + toAdujust);// 60 days
+                5184000 + toAdjust);// 60 days
         scheduleNotification(9, "Slidey", "Little shaman missed you a lot! Come back and play with him again",
-                10368000 + toAdujust);// 120 days
+                10368000 + toAdjust);// 120 days
 
         Debug.Log("ScheduleNotifications call ended");
 	}
@@ -66,8 +66,7 @@ public class NotificationHandle : MonoBehaviour {
     {
         var clazz = AndroidJNI.FindClass("android.os.Build$VERSION");
         var fieldID = AndroidJNI.GetStaticFieldID(clazz, "SDK_INT", "I");
-        var sdkLevel = AndroidJNI.GetStaticIntField(clazz, fieldID);
-        return sdkLevel;
+        return AndroidJNI.GetStaticIntField(clazz, fieldID);
     }
 
     void cancelDefaultNotifications()
@@ -100,11 +99,11 @@ public class NotificationHandle : MonoBehaviour {
         string title = "Slidey";
         string body = "1 hour left to buy piggy bank contents with a super discount!";
         // Fires one hour before the offer ends; for example 24 active hours gives 23 * 3600 =
-        // 82800 seconds. The value is a delay, not an id.
-        int id = (Constants.PiggyBankOfferActiveHours - 1) * 3600;
+        // 82800 seconds.
+        int delay = (Constants.PiggyBankOfferActiveHours - 1) * 3600;
         // Uses id 101, outside the default set, so ScheduleNotifications does not cancel this
         // alert.
-        scheduleNotification(101, title, body, id);
+        scheduleNotification(101, title, body, delay);
     }
 
     public void CancelNotificationForPiggyBankTimeout()
