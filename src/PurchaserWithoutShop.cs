@@ -505,9 +505,9 @@ public class PurchaserWithoutShop : MonoBehaviour, IStoreListener
                 {"gemCount",GameData.SingleInstance.CurrentUserPref.Gems},
                 {"levelno",GameData.SingleInstance.CurrentLevel},
                 {"rankNo",GameData.SingleInstance.CurrentUserPref.ShamanRank},
-                {"Charger",GameData.SingleInstance.CurrentGameBoosters.BoosterList[0].Count},
-                {"Collector",GameData.SingleInstance.CurrentGameBoosters.BoosterList[1].Count},
-                {"Smasher",GameData.SingleInstance.CurrentGameBoosters.BoosterList[2].Count}
+                {"Charger",GameData.SingleInstance.CurrentGameBoosters.BoosterList[(int)PowerUps.Charger].Count},
+                {"Collector",GameData.SingleInstance.CurrentGameBoosters.BoosterList[(int)PowerUps.Collector].Count},
+                {"Smasher",GameData.SingleInstance.CurrentGameBoosters.BoosterList[(int)PowerUps.Smasher].Count}
             };
 
         Analytics.CustomEvent("IAP_" + productId, dict);
@@ -563,9 +563,9 @@ public class PurchaserWithoutShop : MonoBehaviour, IStoreListener
              {"gemCount",gemCounter},
              {"levelno",GameData.SingleInstance.CurrentLevel},
              {"rankNo",GameData.SingleInstance.CurrentUserPref.ShamanRank},
-             {"Charger",GameData.SingleInstance.CurrentGameBoosters.BoosterList[0].Count},
-             {"Collector",GameData.SingleInstance.CurrentGameBoosters.BoosterList[1].Count},
-             {"Smasher",GameData.SingleInstance.CurrentGameBoosters.BoosterList[2].Count}
+             {"Charger",GameData.SingleInstance.CurrentGameBoosters.BoosterList[(int)PowerUps.Charger].Count},
+             {"Collector",GameData.SingleInstance.CurrentGameBoosters.BoosterList[(int)PowerUps.Collector].Count},
+             {"Smasher",GameData.SingleInstance.CurrentGameBoosters.BoosterList[(int)PowerUps.Smasher].Count}
         };
         Analytics.CustomEvent("IAP_" + productId, dict);
 		TGAdjust.inst.LogGemsAdd(GemEarnedSources.IAP,howManyGems); 
