@@ -84,7 +84,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     private const string kProductIDGemsMediumPack = "Pack_S";
     private const string kProductIDGemsLargePack = "Pack_M";
     private const string kProductIDRemoveAd = "RemoveAd";
-    private const string kProductIDPiggyBnak = "PiggyBank";
+    private const string kProductIDPiggyBank = "PiggyBank";
 
 
     private IStoreController m_StoreController;          // The Unity Purchasing system.
@@ -504,7 +504,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
         int gemsOld = GameData.SingleInstance.CurrentUserPref.Gems;
         GameData.SingleInstance.CurrentUserPref.Gems += gemsToAdd;
 
-        if (productId == kProductIDPiggyBnak)
+        if (productId == kProductIDPiggyBank)
         {
             TGAdjust.inst.LogPiggyBankBuy(GameData.SingleInstance.CurrentUserPref.PiggyBankAmount, TGAdjust.PiggyBankUI.GemStore, true);
             GameData.SingleInstance.CurrentUserPref.PiggyBankAmount = 0;
@@ -734,7 +734,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
         PlayerPrefs.SetString(kProductIDGemsMediumPack, productCollection.WithID(kProductIDGemsMediumPack).metadata.localizedPriceString);
         PlayerPrefs.SetString(kProductIDGemsLargePack, productCollection.WithID(kProductIDGemsLargePack).metadata.localizedPriceString);
         PlayerPrefs.SetString(kProductIDRemoveAd, productCollection.WithID(kProductIDRemoveAd).metadata.localizedPriceString);
-        PlayerPrefs.SetString(kProductIDPiggyBnak, productCollection.WithID(kProductIDPiggyBnak).metadata.localizedPriceString);
+        PlayerPrefs.SetString(kProductIDPiggyBank, productCollection.WithID(kProductIDPiggyBank).metadata.localizedPriceString);
         SetGUIPricesFromCache();
     }
 
@@ -758,8 +758,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
             txtGemCostPack_M.GetComponent<Text>().text = PlayerPrefs.GetString(kProductIDGemsLargePack);
         if (PlayerPrefs.HasKey(kProductIDRemoveAd) && txtCostRemoveAds != null)
             txtCostRemoveAds.GetComponent<Text>().text = PlayerPrefs.GetString(kProductIDRemoveAd);
-        if (PlayerPrefs.HasKey(kProductIDPiggyBnak) && txtGemCostPiggyBank != null)
-            txtGemCostPiggyBank.GetComponent<Text>().text = PlayerPrefs.GetString(kProductIDPiggyBnak);
+        if (PlayerPrefs.HasKey(kProductIDPiggyBank) && txtGemCostPiggyBank != null)
+            txtGemCostPiggyBank.GetComponent<Text>().text = PlayerPrefs.GetString(kProductIDPiggyBank);
     }
 
     #endregion
