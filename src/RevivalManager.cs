@@ -121,13 +121,13 @@ public class RevivalManager : Dialog, AdsRequestHelper.AdsCallback
 					// BlowingBrick.
 					if (GameData.SingleInstance.RevivalsUsedInThisGame > 0) {
 						ro.RevivalIAPPrice = SecondTimeInGameIAPPurchasePrice;
-						var cleanBoardBooster = GameData.SingleInstance.CurrentGameBoosters.BoosterList.Find(name => name.BoosterName == BoosterName.CleanBoard);
+						var cleanBoardBooster = GameData.SingleInstance.CurrentGameBoosters.BoosterList.Find(booster => booster.BoosterName == BoosterName.CleanBoard);
 
 						if (cleanBoardBooster.Unlocked) {
 							ro.OfferBundledBooster = BoosterName.CleanBoard;
 						}
 						else {
-							var cleanColorBooster = GameData.SingleInstance.CurrentGameBoosters.BoosterList.Find(name => name.BoosterName == BoosterName.CleanColor);
+							var cleanColorBooster = GameData.SingleInstance.CurrentGameBoosters.BoosterList.Find(booster => booster.BoosterName == BoosterName.CleanColor);
 							if (cleanColorBooster.Unlocked) {
                                 ro.OfferBundledBooster = BoosterName.CleanColor;
 							}
@@ -384,7 +384,7 @@ public class RevivalManager : Dialog, AdsRequestHelper.AdsCallback
         Debug.Log("ADMOB OnVideoLoaded");
         // Shows the ad only when the player pressed watch while it was loading. A load with
         // nothing pending is kept for later.
-        if (rewardedVideoComplete is bool && !(bool)rewardedVideoComplete)
+        if (rewardedVideoComplete == false)
         {
             Debug.Log("OnVideoReady turn music off and show rewarded video");
             SingletonManager.Instance.SoundTrigger.TurnMusicOff();
@@ -487,8 +487,8 @@ public class RevivalManager : Dialog, AdsRequestHelper.AdsCallback
 
 
 /// <summary>
-/// Offer weights for one score band. The rewarded weight r is out of a total c, and the gem weight
-/// is c - r. For example, (5,1) gives rewarded 1 and gems 4.
+/// Offer weights for one score band. The rewarded weight is out of the general (total) weight, and
+/// the gem weight is the rest. For example, (5,1) gives rewarded 1 and gems 4.
 /// </summary>
 public class RevivalProb
 {
@@ -496,11 +496,11 @@ public class RevivalProb
     [SerializeField] private int rewardedWeight;
     [SerializeField] private int iapWeight;
 
-    public RevivalProb(int c, int r)
+    public RevivalProb(int general, int rewarded)
     {
-        generalWeight = c;
-        rewardedWeight = r;
-        iapWeight = c - r;
+        generalWeight = general;
+        rewardedWeight = rewarded;
+        iapWeight = general - rewarded;
     }
 
     public int RewardedWeight
