@@ -47,7 +47,7 @@ public class Intro : MonoBehaviour
     {
         // Shorter-than-phone screens lean scaling toward height. A 1536x2048 tablet gives 1.33 and
         // is matched at 0.75. A 1080x1920 phone gives 1.78 and keeps the scene setting.
-        if(((float)Screen.height/(float)Screen.width) < 1.45f)
+        if(((float)Screen.height/Screen.width) < 1.45f)
         {
             CanvasHome.GetComponent<CanvasScaler>().matchWidthOrHeight = 0.75f;
         }
@@ -463,7 +463,7 @@ public class Intro : MonoBehaviour
 
 		object val;
 		List<object> friendsData = new List<object>();
-		List<SocialLeaderBoardItem> refriendsList = new List<SocialLeaderBoardItem>();
+		List<SocialLeaderBoardItem> friendsList = new List<SocialLeaderBoardItem>();
 
 		// Expects {"friends":{"data":[{"id","first_name"}]}}. Other shapes throw on the casts.
 		// Without a "friends" key, friendsList is replaced by an empty list.
@@ -472,13 +472,12 @@ public class Intro : MonoBehaviour
 			for(int i=0;i<friendsData.Count;i++){
 				SocialLeaderBoardItem item = new SocialLeaderBoardItem();
 				Dictionary<string, object> singleObj = (Dictionary<string, object>)friendsData[i];
-				Dictionary<string,string> picObj = new Dictionary<string, string>();
 				item.fbID = (string)singleObj["id"];
 				item.name = (string)singleObj["first_name"];
-				refriendsList.Add(item);
+				friendsList.Add(item);
 				}
 		}
-		GameData.SingleInstance.friendsList = refriendsList;
+		GameData.SingleInstance.friendsList = friendsList;
     }
         
     private void GetPublicProfile(){
@@ -498,8 +497,7 @@ public class Intro : MonoBehaviour
 
     public void btn_InviteFriends_Clicked()
     {
-        string url = GameData.SingleInstance.GameRateUrlIOS;
-        url = GameData.SingleInstance.GameRateUrlAndroid;
+        string url = GameData.SingleInstance.GameRateUrlAndroid;
 
         FB.Mobile.AppInvite(new Uri(url), null, InviteFriendsCallback);
     }

@@ -41,8 +41,7 @@ public class Sharing : MonoBehaviour
         tex.Apply();
         byte[] bytes = tex.EncodeToPNG();
         File.WriteAllBytes(Application.persistentDataPath + "/savedShare.png", bytes);
-        string appStoreLocation = GameData.SingleInstance.GameRateUrlIOS;
-        appStoreLocation = GameData.SingleInstance.GameRateUrlAndroid;
+        string appStoreLocation = GameData.SingleInstance.GameRateUrlAndroid;
         UM_ShareUtility.ShareMedia("Slidey HighScore", "Check out my highscore! #slidey " + appStoreLocation, tex);
         Destroy(tex);
         StartCoroutine(ShowShareAgain(5.0f));
