@@ -31,7 +31,7 @@ public class SkinSelectButton : MonoBehaviour {
 		{
 			// Only HOME reads the clicked flag; an INGAME button keeps isNew false, so it never
 			// pulses.
-			isNew = GameData.SingleInstance.CurrentUserPref.changeSkinButtonClicked ? false : true;
+			isNew = !GameData.SingleInstance.CurrentUserPref.changeSkinButtonClicked;
 		}
 
 		if (!isNew)
@@ -164,7 +164,7 @@ public class SkinSelectButton : MonoBehaviour {
 		{
 			// Scale swings between 0.90 and 1.00 around 0.95, at 5 radians per second.
 			float scale = 0.95f + (0.05f * Mathf.Sin(Time.time * 5));
-			GetComponent<RectTransform>().localScale = new Vector3 (scale,1f * (scale), 1f);
+			GetComponent<RectTransform>().localScale = new Vector3 (scale, scale, 1f);
 		}
 	}
 }

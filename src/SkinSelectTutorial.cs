@@ -5,10 +5,6 @@ public class SkinSelectTutorial : Dialog
 {
     public GameObject LevelLoaderReference;
 
-    public SkinSelectTutorial()
-    {
-    }
-
     void Start ()
     {
         TGAdjust.inst.LogSkinButtonClicked(TGAdjust.SkinSelectionButton.TUTORIAL);

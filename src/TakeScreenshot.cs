@@ -6,10 +6,6 @@ public class TakeScreenshot : MonoBehaviour
 {
     public GameObject Button_ScreenShot;
 
-    public TakeScreenshot()
-    {
-    }
-
     public void btn_TakeScreenShot()
     {
         // The button is hidden before capture so it does not appear in the saved image, then shown

@@ -247,7 +247,7 @@ public class WatchAdPanel : MonoBehaviour, AdsRequestHelper.AdsCallback {
 		SingletonManager.Instance.SoundTrigger.PlayGemsEarned();
 		Vector3 toPos = GameObject.Find("imgBigDiamond").transform.position;
 		for (int i = 0; i < howManyGems; i++) {
-			GameObject copyDiamond = Instantiate(imgDiamondObj) as GameObject;
+			GameObject copyDiamond = Instantiate(imgDiamondObj);
 			copyDiamond.transform.SetParent(transform);
 			copyDiamond.SetActive(true);
 			float delayTime = UnityEngine.Random.Range(0.0f, 0.3f);
