@@ -52,17 +52,17 @@ public class Sharing : MonoBehaviour
 	{
         string sharingText = "I scored " + GameData.SingleInstance.CurrentScore + " #slidey "+ GameData.SingleInstance.GameRateUrlUnified; 
 
-		var shareText = new NativeShare();
-		shareText.SetText(sharingText);
-		shareText.Share();
+		var nativeShare = new NativeShare();
+		nativeShare.SetText(sharingText);
+		nativeShare.Share();
 	}
 	
 	public void ShareTheGame()
 	{
         string sharingText = "Check out this awesome game #slidey :" + GameData.SingleInstance.GameRateUrlUnified;  
 
-		var shareText = new NativeShare();			
-		shareText.SetTitle("Slidey Game").SetText(sharingText).Share();
+		var nativeShare = new NativeShare();			
+		nativeShare.SetTitle("Slidey Game").SetText(sharingText).Share();
 	}
 
     public IEnumerator ShowShareAgain(float delay)

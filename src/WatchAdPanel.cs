@@ -290,10 +290,10 @@ public class WatchAdPanel : MonoBehaviour, AdsRequestHelper.AdsCallback {
 		
 		// Waits slightly longer than the 1 s fly tween plus up to 0.3 s delay, so the GUI updates
 		// at or near when the gems land.
-		StartCoroutine(WaitAndSaveGivenGems(1.15f, howManyGems));
+		StartCoroutine(WaitAndShowGivenGems(1.15f, howManyGems));
 	}
 	
-	IEnumerator WaitAndSaveGivenGems (float waitTime, int howManyGems) {
+	IEnumerator WaitAndShowGivenGems (float waitTime, int howManyGems) {
 		yield return new WaitForSeconds(waitTime);
 		GUIManager.SingleInstance.WriteBoostersGemsToGUI();
 	}
